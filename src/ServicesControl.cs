@@ -3,7 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 using CatChecker.PluginLibrary;
 using CatChecker.UserInterface.Main;
-using CatChecker.UserInterface.LogWindow;
 using CatChecker.Library;
 using CatChecker.Library.Log;
 using CatChecker.TestLibrary;
