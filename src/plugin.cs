@@ -83,8 +83,10 @@ namespace CatChecker.PluginServices{
 		/// <summary>
 		/// From neutral or running, any incoming state is taken as is. From OK, only nOK replaces
 		/// it, and nOK is never left. The state changes again only through resetPluginState.
+		/// StateChanged is raised whenever the state takes another value.
 		/// </summary>
 		private void updatePluginState(state state){
+			state old = m_state;
 			if(m_state == state.neutral){
 				m_state = state;
 			}
@@ -95,6 +97,7 @@ namespace CatChecker.PluginServices{
 				/* update state */
 				m_state = state.nOK;
 			}
+			if(m_state != old) StateChangedEvent?.Invoke(this, EventArgs.Empty);
 		}
 		public IPluginControl control { get; set; }
 		/// <summary>
@@ -124,7 +127,9 @@ namespace CatChecker.PluginServices{
 			resetPluginState();
 		}
 		public void resetPluginState(){
+			state old = m_state;
 			m_state = state.neutral;
+			if(m_state != old) StateChangedEvent?.Invoke(this, EventArgs.Empty);
 		}
 		public void registerTestStateListener(){
 			wmiServicesTestListener = new TestResultListener();

@@ -15,18 +15,16 @@ using state = CatChecker.Library.StateViewer.state;
 
 public class PluginTests : IDisposable{
 	private mainDialog dialog = new mainDialog();
-	private Plugin plugin = new Plugin();
+	private Plugin plugin;
 	private ServicesControl ctrl;
 
-	/* starts the plug-in as the host does, with or without test 8 configured */
+	/* the host loads and starts the plug-in, with or without test 8 configured */
 	private void start(bool configured){
 		if(configured)
 			dialog.addTest(new TestTierConfigurationEntry{ id = 8 }, null);
 		dialog.Show();
-		Form frm = dialog;
-		LoginItem login = new LoginItem();
-		plugin.Start(dialog, ref frm, ref login);
-		plugin.initUI();
+		dialog.loadPlugins(typeof(Plugin).Assembly);
+		plugin = (Plugin)dialog.plugins[0];
 		ctrl = (ServicesControl)plugin.control;
 	}
 
@@ -146,6 +144,19 @@ public class PluginTests : IDisposable{
 		Assert.Equal(state.nOK, plugin.state);
 		send(state.OK, "");
 		Assert.Equal(state.nOK, plugin.state);
+	}
+
+	[Fact]
+	public void stateChangedOnChangeOnly(){
+		start(true);
+		int changes = 0;
+		plugin.StateChanged += delegate { changes++; };
+		send(state.OK, "");
+		send(state.OK, "");
+		Assert.Equal(1, changes);
+		plugin.resetUI();
+		plugin.resetUI();
+		Assert.Equal(2, changes);
 	}
 
 	[Fact]
