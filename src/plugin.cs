@@ -46,7 +46,7 @@ namespace CatChecker.PluginServices{
 			add
 			{
 				StateChangedEventHandler stateChangedHandler;
-				StateChangedEventHandler stateChangedHandlerComparand;
+				StateChangedEventHandler newStateChangedHandler;
 				
 				// Lock-free add: Delegate.Combine returns a new delegate, and CompareExchange
 				// publishes it only if no other thread replaced the field since it was read.
@@ -56,16 +56,16 @@ namespace CatChecker.PluginServices{
 				{
 					stateChangedHandler = StateChangedEvent;
 					
-					stateChangedHandlerComparand = (StateChangedEventHandler)System.Delegate.Combine(stateChangedHandler, value);
+					newStateChangedHandler = (StateChangedEventHandler)System.Delegate.Combine(stateChangedHandler, value);
 					
 				} while (System.Threading.Interlocked.CompareExchange(ref StateChangedEvent,
-				                                                      stateChangedHandlerComparand,
+				                                                      newStateChangedHandler,
 				                                                      stateChangedHandler) != stateChangedHandler);
 			}
 			remove
 			{
 				StateChangedEventHandler stateChangedHandler;
-				StateChangedEventHandler stateChangedHandlerComparand;
+				StateChangedEventHandler newStateChangedHandler;
 				
 				// Same retry loop as add. Removing a handler that was never added leaves the list
 				// unchanged.
@@ -73,10 +73,10 @@ namespace CatChecker.PluginServices{
 				{
 					stateChangedHandler = StateChangedEvent;
 					
-					stateChangedHandlerComparand = (StateChangedEventHandler)System.Delegate.Remove(stateChangedHandler, value);
+					newStateChangedHandler = (StateChangedEventHandler)System.Delegate.Remove(stateChangedHandler, value);
 					
 				}while (System.Threading.Interlocked.CompareExchange(ref StateChangedEvent,
-				                                                     stateChangedHandlerComparand,
+				                                                     newStateChangedHandler,
 				                                                     stateChangedHandler) != stateChangedHandler);
 			}
 		}
