@@ -115,7 +115,7 @@ namespace CatChecker.PluginServices{
 			control.myPlugin = m_callback;
 			control.conf = new XMLConfParser(name.ToLower(),false);
 			// Requires Start to have run first, so that m_frm is set.
-			control.parentContainer = (System.Windows.Forms.Form)(UserInterface.Main.mainDialog)m_frm;
+			control.parentContainer = m_frm;
 			System.Windows.Forms.UserControl ctrl = (System.Windows.Forms.UserControl)control;
 
 			((UserInterface.Main.mainDialog)m_frm).addTabPage(ref ctrl, name, description);
@@ -141,7 +141,7 @@ namespace CatChecker.PluginServices{
 			// Without a test configuration the listener is never registered and this tab never
 			// receives results.
 			if(wmiServicesTestListener.testConfiguration != null)
-				((UserInterface.Main.mainDialog)m_frm).registerTestResultListenerFromPlugin((TestResultListener)wmiServicesTestListener);
+				((UserInterface.Main.mainDialog)m_frm).registerTestResultListenerFromPlugin(wmiServicesTestListener);
 		}
 		/// <summary>
 		/// Can be called off the UI thread, so every control update goes through Invoke. control
