@@ -198,7 +198,7 @@ namespace CatChecker.PluginServices{
 			
 		}
 
-		public delegate void UpdateTextHandler(Control MyControl, String Test);
+		public delegate void UpdateTextHandler(Control MyControl, String text);
 		public void UpdateControl(Control MyControl, string text){
 			MyControl.Text = text;
 
